@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.Xml.Linq;
+
+namespace pelretix.Srvs.RemoveTimer
+{
+    [ServiceContract()]
+    public interface IRemoveTimerService
+    {
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        void Nop();
+
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        XElement RegisterTimer(string userId, string type, string device, string objectId, DateTime fireDateTime, bool activate, string option, string accessKey);
+
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        void UnregisterTimer(string timerId);
+        
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        XElement GetTimer(string timerId);
+        
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        IEnumerable<XElement> GetTimers(string userId, string accessKey);
+
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        void ActivateTimer(string timerId);
+
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        void DeactivateTimer(string timerId);
+
+        [OperationContract]
+        [FaultContract(typeof(IRemoveTimerServiceFaultException))]
+        void UpdateTimerDateTime(string timerId, DateTime fireDateTime);
+    }
+
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/RemoveTimerService")]
+    public class IRemoveTimerServiceFaultException
+    {
+        [DataMember]
+        public string Message { get; set; }
+        [DataMember]
+        public string Data { get; set; }
+        [DataMember]
+        public string Trace { get; set; }
+    }
+
+    public class RemoveTimerService : IRemoveTimerService
+    {
+        string _accessKey = "ACCESS-KEY-PLACEHOLDER";
+
+        public void Nop()
+        {
+        }
+
+        public XElement RegisterTimer(string userId, string type, string device, string objectId, DateTime fireDateTime, bool activate, string option, string accessKey)
+        {
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            return (this.GetTimer(App.DB.RegisterTimer(userId, type, device, objectId, fireDateTime, activate, option)));
+        }
+
+        public void UnregisterTimer(string timerId)
+        {
+            App.DB.UnregisterTimer(timerId);
+        }
+
+        public XElement GetTimer(string timerId)
+        {
+            return (App.DB.GetTimer(timerId));
+        }
+
+        public IEnumerable<XElement> GetTimers(string userId, string accessKey)
+        {
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            return (App.DB.GetTimers(userId));
+        }
+
+        public void ActivateTimer(string timerId)
+        {
+            App.DB.SetTimerValue(timerId, "isActivated", true.ToString());
+        }
+
+        public void DeactivateTimer(string timerId)
+        {
+            App.DB.SetTimerValue(timerId, "isActivated", false.ToString());
+        }
+
+        public void UpdateTimerDateTime(string timerId, DateTime fireDateTime)
+        {
+            App.DB.SetTimerValue(timerId, "fire", fireDateTime.ToString("o"));
+        }
+    }
+}
