@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using Microsoft.Win32.SafeHandles;
-using mu.Libs.WinApi;
+using pelretix.Libs.WinApi;
 
 
 namespace pelretix.Apps.RemoveTimer
@@ -134,7 +134,7 @@ namespace pelretix.Apps.RemoveTimer
                 fileID.Type = 0x00;
                 fileID.FileId = fileIndex;
 
-                hFile = Kernel32.OpenFileById(hDevice, ref fileID, FileAccess.Read, FileShare.Read, 0, (uint)Kernel32.EFileAttributes.Normal);
+                hFile = Kernel32.OpenFileById(hDevice, ref fileID, FileAccess.Read, FileShare.Read, IntPtr.Zero, (uint)Kernel32.EFileAttributes.Normal);
                 if (hFile.IsInvalid)
                 {
                     int error = Marshal.GetLastWin32Error();

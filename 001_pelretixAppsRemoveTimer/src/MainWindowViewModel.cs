@@ -1,4 +1,3 @@
-using mu.PowerSwitch.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
