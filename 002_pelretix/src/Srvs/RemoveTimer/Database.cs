@@ -35,21 +35,25 @@ namespace pelretix.Srvs.RemoveTimer
                 var xdoc = new XDocument(mukun);
                 xdoc.Save(_dbFilePath);
                 
-                FileInfo fInfo = new FileInfo(_dbFilePath);
-                FileSecurity fSecurity = fInfo.GetAccessControl();
-                fSecurity.SetAccessRuleProtection(true, false);
-
-                // remove authorization rule
-                foreach (FileSystemAccessRule rule in fSecurity.GetAccessRules(true, false, typeof(NTAccount)))
+                // File ACLs exist on Windows only.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                 {
-                    fSecurity.RemoveAccessRule(rule);
+                    FileInfo fInfo = new FileInfo(_dbFilePath);
+                    FileSecurity fSecurity = fInfo.GetAccessControl();
+                    fSecurity.SetAccessRuleProtection(true, false);
+
+                    // remove authorization rule
+                    foreach (FileSystemAccessRule rule in fSecurity.GetAccessRules(true, false, typeof(NTAccount)))
+                    {
+                        fSecurity.RemoveAccessRule(rule);
+                    }
+
+                    // add  authorization rule.
+                    FileSystemAccessRule accessRole01 = new FileSystemAccessRule("SYSTEM", FileSystemRights.FullControl, AccessControlType.Allow);
+                    fSecurity.AddAccessRule(accessRole01);
+
+                    fInfo.SetAccessControl(fSecurity);
                 }
-
-                // add  authorization rule.
-                FileSystemAccessRule accessRole01 = new FileSystemAccessRule("SYSTEM", FileSystemRights.FullControl, AccessControlType.Allow);
-                fSecurity.AddAccessRule(accessRole01);
-
-                fInfo.SetAccessControl(fSecurity);
             }
 
             _dbs = new FileStream(_dbFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);

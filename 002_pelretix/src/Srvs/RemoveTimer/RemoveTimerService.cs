@@ -56,7 +56,7 @@ namespace pelretix.Srvs.RemoveTimer
 
     public class RemoveTimerService : IRemoveTimerService
     {
-        string _accessKey = "ACCESS-KEY-PLACEHOLDER";
+        string _accessKey = "F482BBF2-CCC4-4363-B1C7-E4148359154D";
 
         public void Nop()
         {
