@@ -30,6 +30,9 @@ namespace RemoveTimer.Tests
         public ServiceFixture()
         {
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrozo.db"));
+            // Mono reads application settings from the entry assembly's config, and a test has
+            // none, so the file remover's interval is shortened here.
+            pelretix.Srvs.RemoveTimer.Properties.Settings.Default["FileRemoverTimerInterval"] = 200;
             Call("OnStart", new object[] { new string[0] });
         }
 

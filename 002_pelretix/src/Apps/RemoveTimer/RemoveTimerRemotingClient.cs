@@ -21,7 +21,7 @@ namespace pelretix.Apps.RemoveTimer {
 
         // GetObject only builds a proxy, so a missing server surfaces later, when SendMessage is
         // called.
-        _message = (RemoveTimerRemotingMessage)Activator.GetObject(typeof(RemoveTimerRemotingMessage), "ipc://pelretix.Apps.RemoveTimer_1.0.0/RemotingMessage");
+        _message = (RemoveTimerRemotingMessage)Activator.GetObject(typeof(RemoveTimerRemotingMessage), "ipc://mu.Apps.RemoveTimer_1.0.0/RemotingMessage");
       }
       catch {}
     }

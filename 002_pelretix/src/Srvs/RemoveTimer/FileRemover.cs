@@ -140,7 +140,7 @@ namespace pelretix.Srvs.RemoveTimer
         void NotifyFileRemoved(string device, string objectId)
         {
             var message = new XElement("Lanvotro",
-                new XElement("pelretix.Apps.RemoveTimer", new XAttribute("version", "1.0.0"),
+                new XElement("mu.Apps.RemoveTimer", new XAttribute("version", "1.0.0"),
                     new XElement("Remoting",
                         new XElement("Messages",
                             new XElement("Message", new XAttribute("type", "Notification"), new XAttribute("action", "RemovedFiles"),
@@ -161,7 +161,7 @@ namespace pelretix.Srvs.RemoveTimer
         void NotifyRemoveFailed(string device, string objectId)
         {
             var message = new XElement("Lanvotro",
-                new XElement("pelretix.Apps.RemoveTimer", new XAttribute("version", "1.0.0"),
+                new XElement("mu.Apps.RemoveTimer", new XAttribute("version", "1.0.0"),
                     new XElement("Remoting",
                         new XElement("Messages",
                             new XElement("Message", new XAttribute("type", "Notification"), new XAttribute("action", "FailedRemove"),
