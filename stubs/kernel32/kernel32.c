@@ -45,6 +45,9 @@ typedef struct {
     union { int64_t FileId; unsigned char ObjectId[16]; } u;
 } FILE_ID_DESCRIPTOR;
 
+/* Room for any file system's handle. */
+typedef struct { struct file_handle fh; unsigned char bytes[MAX_HANDLE_SZ]; } HANDLE_BUFFER;
+
 static char slots[SLOTS][PATH_MAX];
 static unsigned next_slot;
 
@@ -133,7 +136,7 @@ intptr_t OpenFileById(intptr_t volume, FILE_ID_DESCRIPTOR *id, uint32_t access, 
         return fail(windows_error(errno));
 
     /* The volume's own handle gives the handle type of its file system. */
-    struct { struct file_handle fh; unsigned char bytes[MAX_HANDLE_SZ]; } h;
+    HANDLE_BUFFER h;
     int mount_id;
     h.fh.handle_bytes = MAX_HANDLE_SZ;
     int fd = -1;
@@ -172,7 +175,7 @@ int GetFileInformationByHandle(intptr_t h, BY_HANDLE_FILE_INFORMATION *info)
 {
     char path[PATH_MAX];
     struct stat st;
-    struct { struct file_handle fh; unsigned char bytes[MAX_HANDLE_SZ]; } fh;
+    HANDLE_BUFFER fh;
     int mount_id;
     fh.fh.handle_bytes = MAX_HANDLE_SZ;
     if (handle_path(h, path) < 0 || stat(path, &st) < 0
