@@ -502,7 +502,7 @@ namespace pelretix.Apps.RemoveTimer
             {
                 try
                 {
-                    App.RemoveTimerService.UnregisterTimer(item.TimerId);
+                    App.RemoveTimerService.UnregisterTimer(App.UserId, item.TimerId, "F482BBF2-CCC4-4363-B1C7-E4148359154D");
                     // Added only after the service call succeeds. An item whose unregister throws
                     // stays listed and checked.
                     processedList.Add(item);
@@ -617,7 +617,7 @@ namespace pelretix.Apps.RemoveTimer
             {
                 try
                 {
-                    App.RemoveTimerService.ActivateTimer(item.TimerId);
+                    App.RemoveTimerService.ActivateTimer(App.UserId, item.TimerId, "F482BBF2-CCC4-4363-B1C7-E4148359154D");
                     item.ActivateState = ActivateState.TimerStarted;
                 }
                 catch
@@ -640,7 +640,7 @@ namespace pelretix.Apps.RemoveTimer
             {
                 try
                 {
-                    App.RemoveTimerService.DeactivateTimer(item.TimerId);
+                    App.RemoveTimerService.DeactivateTimer(App.UserId, item.TimerId, "F482BBF2-CCC4-4363-B1C7-E4148359154D");
                     item.ActivateState = ActivateState.TimerPaused;
                 }
                 catch
@@ -675,7 +675,7 @@ namespace pelretix.Apps.RemoveTimer
                 // item and all later items keep their old time.
                 foreach (var item in selectedList)
                 {
-                    App.RemoveTimerService.UpdateTimerDateTime(item.TimerId, vm.TimerDateTime);
+                    App.RemoveTimerService.UpdateTimerDateTime(App.UserId, item.TimerId, vm.TimerDateTime, "F482BBF2-CCC4-4363-B1C7-E4148359154D");
                     item.FireDateTime = vm.TimerDateTime;
                 }
             }

@@ -1,3 +1,4 @@
+extern alias service;
 using System;
 using System.IO;
 using System.Threading;
@@ -5,6 +6,7 @@ using System.Xml.Linq;
 using pelretix.Apps.RemoveTimer;
 using pelretix.Apps.RemoveTimer.RemoveTimerServiceReference;
 using Xunit;
+using Kernel32 = service::pelretix.Libs.WinApi.Kernel32;
 
 namespace RemoveTimer.Tests
 {
@@ -45,7 +47,7 @@ namespace RemoveTimer.Tests
 
         bool HasTimer(XElement timer)
         {
-            return _client.GetTimer(timer.Attribute("id").Value) != null;
+            return _client.GetTimer(_userId, timer.Attribute("id").Value, ServiceTests.AccessKey) != null;
         }
 
         /// <summary>Waits until the timer is dropped, and for a few intervals after that.</summary>
@@ -127,10 +129,25 @@ namespace RemoveTimer.Tests
             var heldTimer = Register(held, DateTime.Now.AddMinutes(-1), false);
             using (new FileStream(held, FileMode.Open, FileAccess.Read, FileShare.None))
             {
-                _client.ActivateTimer(heldTimer.Attribute("id").Value);
+                _client.ActivateTimer(_userId, heldTimer.Attribute("id").Value, ServiceTests.AccessKey);
                 WaitForRemovalOf(Register(other, DateTime.Now.AddMinutes(-1), true));
                 Assert.True(File.Exists(held) && HasTimer(heldTimer));
             }
+        }
+
+        [Fact]
+        public void FolderBehindAFileIDStaysWithItsTimer()
+        {
+            var info = new Kernel32.BY_HANDLE_FILE_INFORMATION();
+            using (var handle = Kernel32.CreateFile(_dir, FileAccess.Read, FileShare.ReadWrite, IntPtr.Zero, FileMode.Open, 0x02000000, IntPtr.Zero))
+            {
+                Kernel32.GetFileInformationByHandle(handle, ref info);
+            }
+            var index = ((long)info.FileIndexHigh << 32) | info.FileIndexLow;
+            var folderTimer = _client.RegisterTimer(_userId, "File", "/", index.ToString(), DateTime.Now.AddMinutes(-1), true, _dir, ServiceTests.AccessKey);
+
+            WaitForRemovalOf(Register(NewFile("next.txt"), DateTime.Now.AddMinutes(-1), true));
+            Assert.True(Directory.Exists(_dir) && HasTimer(folderTimer));
         }
     }
 }

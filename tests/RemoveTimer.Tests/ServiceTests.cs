@@ -55,28 +55,30 @@ namespace RemoveTimer.Tests
 
             var ids = client.GetTimers(userId, AccessKey).Select(p => p.Attribute("id").Value).OrderBy(p => p);
             Assert.Equal(new[] { first, second }.OrderBy(p => p), ids);
-            Assert.Equal("2", client.GetTimer(second).Attribute("objectId").Value);
+            Assert.Equal("2", client.GetTimer(userId, second, AccessKey).Attribute("objectId").Value);
         }
 
         [Fact]
         public void ActivateAndDeactivateSetIsActivated()
         {
             var client = ServiceFixture.NewClient();
-            var id = Register(client, Guid.NewGuid().ToString(), "4").Attribute("id").Value;
-            client.ActivateTimer(id);
-            Assert.Equal("True", client.GetTimer(id).Attribute("isActivated").Value);
-            client.DeactivateTimer(id);
-            Assert.Equal("False", client.GetTimer(id).Attribute("isActivated").Value);
+            var userId = Guid.NewGuid().ToString();
+            var id = Register(client, userId, "4").Attribute("id").Value;
+            client.ActivateTimer(userId, id, AccessKey);
+            Assert.Equal("True", client.GetTimer(userId, id, AccessKey).Attribute("isActivated").Value);
+            client.DeactivateTimer(userId, id, AccessKey);
+            Assert.Equal("False", client.GetTimer(userId, id, AccessKey).Attribute("isActivated").Value);
         }
 
         [Fact]
         public void UpdateTimerDateTimeSetsFire()
         {
             var client = ServiceFixture.NewClient();
-            var id = Register(client, Guid.NewGuid().ToString(), "5").Attribute("id").Value;
+            var userId = Guid.NewGuid().ToString();
+            var id = Register(client, userId, "5").Attribute("id").Value;
             var fire = Fire.AddDays(3);
-            client.UpdateTimerDateTime(id, fire);
-            Assert.Equal(fire, DateTime.Parse(client.GetTimer(id).Attribute("fire").Value));
+            client.UpdateTimerDateTime(userId, id, fire, AccessKey);
+            Assert.Equal(fire, DateTime.Parse(client.GetTimer(userId, id, AccessKey).Attribute("fire").Value));
         }
 
         [Fact]
@@ -85,9 +87,30 @@ namespace RemoveTimer.Tests
             var client = ServiceFixture.NewClient();
             var userId = Guid.NewGuid().ToString();
             var id = Register(client, userId, "6").Attribute("id").Value;
-            client.UnregisterTimer(id);
-            Assert.Null(client.GetTimer(id));
+            client.UnregisterTimer(userId, id, AccessKey);
+            Assert.Null(client.GetTimer(userId, id, AccessKey));
             Assert.Empty(client.GetTimers(userId, AccessKey));
+        }
+
+        [Fact]
+        public void AnotherUserOrAWrongKeyReachesNoTimer()
+        {
+            var client = ServiceFixture.NewClient();
+            var userId = Guid.NewGuid().ToString();
+            var other = Guid.NewGuid().ToString();
+            var id = Register(client, userId, "8").Attribute("id").Value;
+
+            Assert.Null(client.GetTimer(other, id, AccessKey));
+            client.ActivateTimer(other, id, AccessKey);
+            client.UpdateTimerDateTime(other, id, Fire.AddDays(1), AccessKey);
+            client.UnregisterTimer(other, id, AccessKey);
+            Assert.ThrowsAny<FaultException>(() => client.GetTimer(userId, id, "WRONG-KEY"));
+            Assert.ThrowsAny<FaultException>(() => client.ActivateTimer(userId, id, "WRONG-KEY"));
+            Assert.ThrowsAny<FaultException>(() => client.UnregisterTimer(userId, id, "WRONG-KEY"));
+
+            var timer = client.GetTimer(userId, id, AccessKey);
+            Assert.Equal("False", timer.Attribute("isActivated").Value);
+            Assert.Equal(Fire, DateTime.Parse(timer.Attribute("fire").Value));
         }
 
         [Fact]

@@ -19,16 +19,16 @@ namespace pelretix.Apps.RemoveTimer.RemoveTimerServiceReference {
         System.Threading.Tasks.Task<System.Xml.Linq.XElement> RegisterTimerAsync(string userId, string type, string device, string objectId, System.DateTime fireDateTime, bool activate, string option, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/UnregisterTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/UnregisterTimerResponse")]
-        void UnregisterTimer(string timerId);
+        void UnregisterTimer(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/UnregisterTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/UnregisterTimerResponse")]
-        System.Threading.Tasks.Task UnregisterTimerAsync(string timerId);
+        System.Threading.Tasks.Task UnregisterTimerAsync(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/GetTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/GetTimerResponse")]
-        System.Xml.Linq.XElement GetTimer(string timerId);
+        System.Xml.Linq.XElement GetTimer(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/GetTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/GetTimerResponse")]
-        System.Threading.Tasks.Task<System.Xml.Linq.XElement> GetTimerAsync(string timerId);
+        System.Threading.Tasks.Task<System.Xml.Linq.XElement> GetTimerAsync(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/GetTimers", ReplyAction="http://tempuri.org/IRemoveTimerService/GetTimersResponse")]
         System.Xml.Linq.XElement[] GetTimers(string userId, string accessKey);
@@ -37,22 +37,22 @@ namespace pelretix.Apps.RemoveTimer.RemoveTimerServiceReference {
         System.Threading.Tasks.Task<System.Xml.Linq.XElement[]> GetTimersAsync(string userId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/ActivateTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/ActivateTimerResponse")]
-        void ActivateTimer(string timerId);
+        void ActivateTimer(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/ActivateTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/ActivateTimerResponse")]
-        System.Threading.Tasks.Task ActivateTimerAsync(string timerId);
+        System.Threading.Tasks.Task ActivateTimerAsync(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/DeactivateTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/DeactivateTimerResponse")]
-        void DeactivateTimer(string timerId);
+        void DeactivateTimer(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/DeactivateTimer", ReplyAction="http://tempuri.org/IRemoveTimerService/DeactivateTimerResponse")]
-        System.Threading.Tasks.Task DeactivateTimerAsync(string timerId);
+        System.Threading.Tasks.Task DeactivateTimerAsync(string userId, string timerId, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/UpdateTimerDateTime", ReplyAction="http://tempuri.org/IRemoveTimerService/UpdateTimerDateTimeResponse")]
-        void UpdateTimerDateTime(string timerId, System.DateTime fireDateTime);
+        void UpdateTimerDateTime(string userId, string timerId, System.DateTime fireDateTime, string accessKey);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRemoveTimerService/UpdateTimerDateTime", ReplyAction="http://tempuri.org/IRemoveTimerService/UpdateTimerDateTimeResponse")]
-        System.Threading.Tasks.Task UpdateTimerDateTimeAsync(string timerId, System.DateTime fireDateTime);
+        System.Threading.Tasks.Task UpdateTimerDateTimeAsync(string userId, string timerId, System.DateTime fireDateTime, string accessKey);
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -93,20 +93,20 @@ namespace pelretix.Apps.RemoveTimer.RemoveTimerServiceReference {
             return base.Channel.RegisterTimerAsync(userId, type, device, objectId, fireDateTime, activate, option, accessKey);
         }
         
-        public void UnregisterTimer(string timerId) {
-            base.Channel.UnregisterTimer(timerId);
+        public void UnregisterTimer(string userId, string timerId, string accessKey) {
+            base.Channel.UnregisterTimer(userId, timerId, accessKey);
         }
         
-        public System.Threading.Tasks.Task UnregisterTimerAsync(string timerId) {
-            return base.Channel.UnregisterTimerAsync(timerId);
+        public System.Threading.Tasks.Task UnregisterTimerAsync(string userId, string timerId, string accessKey) {
+            return base.Channel.UnregisterTimerAsync(userId, timerId, accessKey);
         }
         
-        public System.Xml.Linq.XElement GetTimer(string timerId) {
-            return base.Channel.GetTimer(timerId);
+        public System.Xml.Linq.XElement GetTimer(string userId, string timerId, string accessKey) {
+            return base.Channel.GetTimer(userId, timerId, accessKey);
         }
         
-        public System.Threading.Tasks.Task<System.Xml.Linq.XElement> GetTimerAsync(string timerId) {
-            return base.Channel.GetTimerAsync(timerId);
+        public System.Threading.Tasks.Task<System.Xml.Linq.XElement> GetTimerAsync(string userId, string timerId, string accessKey) {
+            return base.Channel.GetTimerAsync(userId, timerId, accessKey);
         }
         
         public System.Xml.Linq.XElement[] GetTimers(string userId, string accessKey) {
@@ -117,28 +117,28 @@ namespace pelretix.Apps.RemoveTimer.RemoveTimerServiceReference {
             return base.Channel.GetTimersAsync(userId, accessKey);
         }
         
-        public void ActivateTimer(string timerId) {
-            base.Channel.ActivateTimer(timerId);
+        public void ActivateTimer(string userId, string timerId, string accessKey) {
+            base.Channel.ActivateTimer(userId, timerId, accessKey);
         }
         
-        public System.Threading.Tasks.Task ActivateTimerAsync(string timerId) {
-            return base.Channel.ActivateTimerAsync(timerId);
+        public System.Threading.Tasks.Task ActivateTimerAsync(string userId, string timerId, string accessKey) {
+            return base.Channel.ActivateTimerAsync(userId, timerId, accessKey);
         }
         
-        public void DeactivateTimer(string timerId) {
-            base.Channel.DeactivateTimer(timerId);
+        public void DeactivateTimer(string userId, string timerId, string accessKey) {
+            base.Channel.DeactivateTimer(userId, timerId, accessKey);
         }
         
-        public System.Threading.Tasks.Task DeactivateTimerAsync(string timerId) {
-            return base.Channel.DeactivateTimerAsync(timerId);
+        public System.Threading.Tasks.Task DeactivateTimerAsync(string userId, string timerId, string accessKey) {
+            return base.Channel.DeactivateTimerAsync(userId, timerId, accessKey);
         }
         
-        public void UpdateTimerDateTime(string timerId, System.DateTime fireDateTime) {
-            base.Channel.UpdateTimerDateTime(timerId, fireDateTime);
+        public void UpdateTimerDateTime(string userId, string timerId, System.DateTime fireDateTime, string accessKey) {
+            base.Channel.UpdateTimerDateTime(userId, timerId, fireDateTime, accessKey);
         }
         
-        public System.Threading.Tasks.Task UpdateTimerDateTimeAsync(string timerId, System.DateTime fireDateTime) {
-            return base.Channel.UpdateTimerDateTimeAsync(timerId, fireDateTime);
+        public System.Threading.Tasks.Task UpdateTimerDateTimeAsync(string userId, string timerId, System.DateTime fireDateTime, string accessKey) {
+            return base.Channel.UpdateTimerDateTimeAsync(userId, timerId, fireDateTime, accessKey);
         }
     }
 }

@@ -138,12 +138,12 @@ namespace pelretix.Srvs.RemoveTimer
             }
         }
 
-        public void UnregisterTimer(string timerId)
+        public void UnregisterTimer(string userId, string timerId)
         {
             lock (this)
             {
                 var xdoc = XDocument.Load(_dbFilePath);
-                var xtimer = FindTimer(xdoc, timerId);
+                var xtimer = FindTimer(xdoc, userId, timerId);
                 if (xtimer != null)
                 {
                     xtimer.Remove();
@@ -152,12 +152,12 @@ namespace pelretix.Srvs.RemoveTimer
             }
         }
 
-        public XElement GetTimer(string timerId)
+        public XElement GetTimer(string userId, string timerId)
         {
             lock (this)
             {
                 var xdoc = XDocument.Load(_dbFilePath);
-                return (FindTimer(xdoc, timerId));
+                return (FindTimer(xdoc, userId, timerId));
             }
         }
 
@@ -201,12 +201,12 @@ namespace pelretix.Srvs.RemoveTimer
             }
         }
 
-        public void SetTimerValue(string timerId, string name, string value)
+        public void SetTimerValue(string userId, string timerId, string name, string value)
         {
             lock (this)
             {
                 var xdoc = XDocument.Load(_dbFilePath);
-                var xtimer = FindTimer(xdoc, timerId);
+                var xtimer = FindTimer(xdoc, userId, timerId);
                 if (xtimer != null)
                 {
                     xtimer.Attribute(name).Value = value;
@@ -215,9 +215,11 @@ namespace pelretix.Srvs.RemoveTimer
             }
         }
 
-        XElement FindTimer(XDocument xdoc, string timerId)
+        XElement FindTimer(XDocument xdoc, string userId, string timerId)
         {
-            var xusers = xdoc.Element("Lanvotro").Element("pelretix.Srvs.RemoveTimer").Element("Users").Elements("User");
+            // Only the user's own timers are found, as in GetTimers.
+            userId = (!String.IsNullOrEmpty(userId) ? userId : "*");
+            var xusers = xdoc.Element("Lanvotro").Element("pelretix.Srvs.RemoveTimer").Element("Users").Elements("User").Where(p => { return (p.Attribute("id").Value.ToUpper() == userId.ToUpper()); });
             foreach (var xuser in xusers)
             {
                 var xtimer = xuser.Element("Timers").Elements("Timer").Where(p => { return (p.Attribute("id").Value.ToUpper() == timerId.ToUpper()); }).FirstOrDefault();

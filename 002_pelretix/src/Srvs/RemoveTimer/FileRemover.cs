@@ -47,6 +47,7 @@ namespace pelretix.Srvs.RemoveTimer
                     if (date <= DateTime.Now)
                     {
                         string timerId = xtimer.Attribute("id").Value;
+                        string userId = xtimer.Parent.Parent.Attribute("id").Value;
                         string device = xtimer.Attribute("device").Value;
                         string objectId = xtimer.Attribute("objectId").Value;
                         var isActivated = Convert.ToBoolean(xtimer.Attribute("isActivated").Value);
@@ -66,7 +67,7 @@ namespace pelretix.Srvs.RemoveTimer
                             try
                             {
                                 this.DeleteFileWithException(device, Convert.ToInt64(objectId));
-                                App.DB.UnregisterTimer(timerId);
+                                App.DB.UnregisterTimer(userId, timerId);
                                 this.NotifyFileRemoved(device, objectId);
                             }
                             catch (UnauthorizedAccessException ua)
@@ -79,7 +80,7 @@ namespace pelretix.Srvs.RemoveTimer
                             {
                                 string message = String.Format("{0}\n\n{1}", debug, fe.ToString());
                                 Log.WriteEntry(App.Name, message, System.Diagnostics.EventLogEntryType.Warning, 0);
-                                App.DB.UnregisterTimer(timerId);
+                                App.DB.UnregisterTimer(userId, timerId);
                                 this.NotifyFileRemoved(device, objectId);
                             }
                             catch (IOException io)
@@ -92,7 +93,7 @@ namespace pelretix.Srvs.RemoveTimer
                             {
                                 string message = String.Format("{0}\n\n{1}", debug, ex.ToString());
                                 Log.WriteEntry(App.Name, message, System.Diagnostics.EventLogEntryType.Warning, 0);
-                                App.DB.UnregisterTimer(timerId);
+                                App.DB.UnregisterTimer(userId, timerId);
                                 this.NotifyRemoveFailed(device, objectId);
                             }
                         }
@@ -126,6 +127,11 @@ namespace pelretix.Srvs.RemoveTimer
                         using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.None, 1, FileOptions.DeleteOnClose))
                         {
                         }
+                    }
+                    else
+                    {
+                        // A path that is not a file, such as a folder, is never removed here.
+                        throw new IOException(String.Format("Not a file.[{0}]", filePath));
                     }
                 }
                 catch (Exception ex)

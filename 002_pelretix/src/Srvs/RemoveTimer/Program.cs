@@ -27,9 +27,9 @@ namespace pelretix.Srvs.RemoveTimer
                                     }
                                 );
                             }
-                            catch (InvalidOperationException)
+                            catch (InvalidOperationException ex)
                             {
-                                // Ignore this.
+                                Console.WriteLine(ex.Message);
                             }
                             break;
                         case "--uninstall":
@@ -45,9 +45,9 @@ namespace pelretix.Srvs.RemoveTimer
                                     }
                                 );
                             }
-                            catch (InstallException)
+                            catch (InvalidOperationException ex)
                             {
-                                // Ignore this.
+                                Console.WriteLine(ex.Message);
                             }
                             break;
                         case "--delete_db":

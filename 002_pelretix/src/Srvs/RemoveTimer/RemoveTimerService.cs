@@ -20,11 +20,11 @@ namespace pelretix.Srvs.RemoveTimer
 
         [OperationContract]
         [FaultContract(typeof(IRemoveTimerServiceFaultException))]
-        void UnregisterTimer(string timerId);
+        void UnregisterTimer(string userId, string timerId, string accessKey);
         
         [OperationContract]
         [FaultContract(typeof(IRemoveTimerServiceFaultException))]
-        XElement GetTimer(string timerId);
+        XElement GetTimer(string userId, string timerId, string accessKey);
         
         [OperationContract]
         [FaultContract(typeof(IRemoveTimerServiceFaultException))]
@@ -32,15 +32,15 @@ namespace pelretix.Srvs.RemoveTimer
 
         [OperationContract]
         [FaultContract(typeof(IRemoveTimerServiceFaultException))]
-        void ActivateTimer(string timerId);
+        void ActivateTimer(string userId, string timerId, string accessKey);
 
         [OperationContract]
         [FaultContract(typeof(IRemoveTimerServiceFaultException))]
-        void DeactivateTimer(string timerId);
+        void DeactivateTimer(string userId, string timerId, string accessKey);
 
         [OperationContract]
         [FaultContract(typeof(IRemoveTimerServiceFaultException))]
-        void UpdateTimerDateTime(string timerId, DateTime fireDateTime);
+        void UpdateTimerDateTime(string userId, string timerId, DateTime fireDateTime, string accessKey);
     }
 
     [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/RemoveTimerService")]
@@ -68,17 +68,25 @@ namespace pelretix.Srvs.RemoveTimer
             {
                 throw new ArgumentException("Invalid access key.");
             }
-            return (this.GetTimer(App.DB.RegisterTimer(userId, type, device, objectId, fireDateTime, activate, option)));
+            return (this.GetTimer(userId, App.DB.RegisterTimer(userId, type, device, objectId, fireDateTime, activate, option), accessKey));
         }
 
-        public void UnregisterTimer(string timerId)
+        public void UnregisterTimer(string userId, string timerId, string accessKey)
         {
-            App.DB.UnregisterTimer(timerId);
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            App.DB.UnregisterTimer(userId, timerId);
         }
 
-        public XElement GetTimer(string timerId)
+        public XElement GetTimer(string userId, string timerId, string accessKey)
         {
-            return (App.DB.GetTimer(timerId));
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            return (App.DB.GetTimer(userId, timerId));
         }
 
         public IEnumerable<XElement> GetTimers(string userId, string accessKey)
@@ -90,19 +98,31 @@ namespace pelretix.Srvs.RemoveTimer
             return (App.DB.GetTimers(userId));
         }
 
-        public void ActivateTimer(string timerId)
+        public void ActivateTimer(string userId, string timerId, string accessKey)
         {
-            App.DB.SetTimerValue(timerId, "isActivated", true.ToString());
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            App.DB.SetTimerValue(userId, timerId, "isActivated", true.ToString());
         }
 
-        public void DeactivateTimer(string timerId)
+        public void DeactivateTimer(string userId, string timerId, string accessKey)
         {
-            App.DB.SetTimerValue(timerId, "isActivated", false.ToString());
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            App.DB.SetTimerValue(userId, timerId, "isActivated", false.ToString());
         }
 
-        public void UpdateTimerDateTime(string timerId, DateTime fireDateTime)
+        public void UpdateTimerDateTime(string userId, string timerId, DateTime fireDateTime, string accessKey)
         {
-            App.DB.SetTimerValue(timerId, "fire", fireDateTime.ToString("o"));
+            if (accessKey.ToUpper() != _accessKey.ToUpper())
+            {
+                throw new ArgumentException("Invalid access key.");
+            }
+            App.DB.SetTimerValue(userId, timerId, "fire", fireDateTime.ToString("o"));
         }
     }
 }
