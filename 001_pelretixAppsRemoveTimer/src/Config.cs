@@ -22,9 +22,12 @@ namespace pelretix.Apps.RemoveTimer
             {
                 try
                 {
-                    return Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false).GetValueNames()
-                        .Where( v => v == "Lanvotro Remove Timer")
-                        .FirstOrDefault() != null;
+                    using (var regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false))
+                    {
+                        return regKey.GetValueNames()
+                            .Where( v => v == "Lanvotro Remove Timer")
+                            .FirstOrDefault() != null;
+                    }
                 }
                 catch
                 {
@@ -34,17 +37,18 @@ namespace pelretix.Apps.RemoveTimer
 
             set
             {
-                var regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-
-                if (value)
+                using (var regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
                 {
-                    regKey.SetValue("Lanvotro Remove Timer", 
-                                            System.Windows.Forms.Application.ExecutablePath,
-                                            Microsoft.Win32.RegistryValueKind.String);
-                }
-                else
-                {
-                    regKey.DeleteValue("Lanvotro Remove Timer", false);
+                    if (value)
+                    {
+                        regKey.SetValue("Lanvotro Remove Timer", 
+                                                System.Windows.Forms.Application.ExecutablePath,
+                                                Microsoft.Win32.RegistryValueKind.String);
+                    }
+                    else
+                    {
+                        regKey.DeleteValue("Lanvotro Remove Timer", false);
+                    }
                 }
             }
         }

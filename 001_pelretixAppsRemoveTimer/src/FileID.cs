@@ -51,7 +51,7 @@ namespace pelretix.Apps.RemoveTimer
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return FileIndex.GetHashCode() ^ Device.ToLower().GetHashCode();
         }
 
         /// <param name="filePath">ファイルフルパス</param>

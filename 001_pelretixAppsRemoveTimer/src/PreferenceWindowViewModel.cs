@@ -13,7 +13,7 @@ namespace pelretix.Apps.RemoveTimer
 	/// Holds the choices shown in the preferences dialog. The default-timer part is delegated to a
 	/// TimerControlViewModel.
 	/// </summary>
-	internal class PreferenceWindowViewModel
+	internal class PreferenceWindowViewModel : INotifyPropertyChanged
 	{
         /// <summary>
         /// A fresh TimerControlViewModel has no TimerConfig. One must be assigned before its bound
@@ -44,7 +44,7 @@ namespace pelretix.Apps.RemoveTimer
 				{
 					_timerControlViewModel = value;
 
-					OnPropertyChanged("TimerControlViewModel");
+					OnPropertyChanged("Timer");
 				}
 			}
 		}

@@ -107,11 +107,13 @@ namespace pelretix.Apps.RemoveTimer
 			{
 				TimerConfig.DateTimeDateTime = value;
 
-				// The whole value was replaced, so the date, hour and minute parts are raised for
-				// their pickers to re-read.
+				// The whole value was replaced, so it and the date, hour and minute parts are raised
+				// for their pickers to re-read.
+				OnPropertyChanged("DateTimeDateTime");
 				OnPropertyChanged("DateTimeDate");
 				OnPropertyChanged("DateTimeHour");
 				OnPropertyChanged("DateTimeMinute");
+				OnPropertyChanged("TimerDateTime");
 			}
 		}
 

@@ -45,11 +45,10 @@ namespace pelretix.Apps.RemoveTimer
             _menuItemPref.Click += this.MenuItemPref_Click;
             _menuItemMain = new ToolStripMenuItem();
             _menuItemMain.Click += this.MenuItemMain_Click;
-            // The new bold font is built from the item's current font, and that source font is
-            // disposed once the copy exists.
+            // The new bold font is built from the item's current font, the shared default menu
+            // font, which is not this item's to dispose.
             var font = _menuItemMain.Font;
             _menuItemMain.Font = new Font(font, font.Style | FontStyle.Bold);
-            font.Dispose();
             _menuItemExit = new ToolStripMenuItem();
             _menuItemExit.Click += this.MenuItemExit_Click;
             var contextMenuStrip = new ContextMenuStrip();

@@ -1,5 +1,6 @@
 extern alias service;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Xml.Linq;
@@ -67,6 +68,7 @@ namespace RemoveTimer.Tests
             var path = NewFile("a.txt");
             var fileID = FileID.NewFileID(path);
             Assert.Equal(path, fileID.Path);
+            Assert.True(new HashSet<FileID> { fileID }.Contains(FileID.NewFileID(path)));
 
             var renamed = Path.Combine(_dir, "b.txt");
             File.Move(path, renamed);
