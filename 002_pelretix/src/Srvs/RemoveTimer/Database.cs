@@ -31,8 +31,8 @@ namespace pelretix.Srvs.RemoveTimer
         {
             if (!File.Exists(_dbFilePath))
             {
-                var mukun = new XElement("Lanvotro", new XElement("pelretix.Srvs.RemoveTimer", new XAttribute("version", App.Version), new XElement("Users")));
-                var xdoc = new XDocument(mukun);
+                var xroot = new XElement("Lanvotro", new XElement("pelretix.Srvs.RemoveTimer", new XAttribute("version", App.Version), new XElement("Users")));
+                var xdoc = new XDocument(xroot);
                 xdoc.Save(_dbFilePath);
                 
                 // File ACLs exist on Windows only.
@@ -49,8 +49,8 @@ namespace pelretix.Srvs.RemoveTimer
                     }
 
                     // add  authorization rule.
-                    FileSystemAccessRule accessRole01 = new FileSystemAccessRule("SYSTEM", FileSystemRights.FullControl, AccessControlType.Allow);
-                    fSecurity.AddAccessRule(accessRole01);
+                    FileSystemAccessRule accessRule = new FileSystemAccessRule("SYSTEM", FileSystemRights.FullControl, AccessControlType.Allow);
+                    fSecurity.AddAccessRule(accessRule);
 
                     fInfo.SetAccessControl(fSecurity);
                 }
@@ -78,8 +78,8 @@ namespace pelretix.Srvs.RemoveTimer
                 fSecurity.SetAccessRuleProtection(true, false);
 
                 // add authorization rule
-                var accessRole01 = new FileSystemAccessRule("BUILTIN\\Administrators", FileSystemRights.Delete, AccessControlType.Allow);
-                fSecurity.AddAccessRule(accessRole01);
+                var accessRule = new FileSystemAccessRule("BUILTIN\\Administrators", FileSystemRights.Delete, AccessControlType.Allow);
+                fSecurity.AddAccessRule(accessRule);
 
                 fInfo.SetAccessControl(fSecurity);
 
