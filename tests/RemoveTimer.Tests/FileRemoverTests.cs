@@ -141,7 +141,7 @@ namespace RemoveTimer.Tests
         public void FolderBehindAFileIDStaysWithItsTimer()
         {
             var info = new Kernel32.BY_HANDLE_FILE_INFORMATION();
-            using (var handle = Kernel32.CreateFile(_dir, FileAccess.Read, FileShare.ReadWrite, IntPtr.Zero, FileMode.Open, 0x02000000, IntPtr.Zero))
+            using (var handle = Kernel32.CreateFile(_dir, FileAccess.Read, FileShare.ReadWrite, IntPtr.Zero, FileMode.Open, (uint)Kernel32.EFileAttributes.BackupSemantics, IntPtr.Zero))
             {
                 Kernel32.GetFileInformationByHandle(handle, ref info);
             }

@@ -198,7 +198,7 @@ namespace pelretix.Srvs.RemoveTimer
                     FileShare.ReadWrite,
                     IntPtr.Zero,
                     FileMode.Open,
-                    (uint)FileAttributes.Normal | (uint)FileAttributes.Directory | (uint)0x02000000,
+                    (uint)FileAttributes.Normal | (uint)FileAttributes.Directory | (uint)Kernel32.EFileAttributes.BackupSemantics,
                     IntPtr.Zero
                 );
 
@@ -234,7 +234,7 @@ namespace pelretix.Srvs.RemoveTimer
 
                 // Convert file handle to file path.
                 var buffer = new StringBuilder(4096);
-                var result = Kernel32.GetFinalPathNameByHandle(hFile, buffer, buffer.Capacity, (uint)0);
+                Kernel32.GetFinalPathNameByHandle(hFile, buffer, buffer.Capacity, 0);
                 var filePath = buffer.ToString();
                 return (filePath.StartsWith(@"\\?\") ? filePath.Substring(4) : null);
             }
