@@ -32,7 +32,7 @@ namespace pelretix.Apps.RemoveTimer
             props["portName"] = "mu.Apps.RemoveTimer_1.0.0";
 
             // システムユーザと管理者グループにフルコントロールを付与するアクセス制御リストを作成。
-            var sidWindowsUsers = System.Security.Principal.WindowsIdentity.GetCurrent().User;
+            var sidCurrentUser = System.Security.Principal.WindowsIdentity.GetCurrent().User;
             var sidAdmins = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid, null);
             var sidSystem = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.LocalSystemSid, null);
             var sidNetwork = new System.Security.Principal.SecurityIdentifier("S-1-5-2");
@@ -41,8 +41,8 @@ namespace pelretix.Apps.RemoveTimer
             // DENY Network
             dacl.AddAccess(AccessControlType.Deny, sidNetwork, -1, InheritanceFlags.None, PropagationFlags.None);
 
-            // ALLOW Windows Users, Administrators, Systems
-            dacl.AddAccess(AccessControlType.Allow, sidWindowsUsers, -1, InheritanceFlags.None, PropagationFlags.None);
+            // ALLOW Current User, Administrators, Systems
+            dacl.AddAccess(AccessControlType.Allow, sidCurrentUser, -1, InheritanceFlags.None, PropagationFlags.None);
             dacl.AddAccess(AccessControlType.Allow, sidAdmins, -1, InheritanceFlags.None, PropagationFlags.None);
             dacl.AddAccess(AccessControlType.Allow, sidSystem, -1, InheritanceFlags.None, PropagationFlags.None);
 

@@ -46,11 +46,11 @@ namespace pelretix.Apps.RemoveTimer
             var sidCurrentUser = WindowsIdentity.GetCurrent().User;
             var sidAdministrators = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
             var sidSystem = new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null);
-            var sidAnonymous = new SecurityIdentifier("S-1-5-2");
+            var sidNetwork = new SecurityIdentifier("S-1-5-2");
 
             // Create a Discretionary Access Control List (DACL) for the channel.
             var dacl = new DiscretionaryAcl(false, false, 1);
-            dacl.AddAccess(AccessControlType.Deny, sidAnonymous, -1, InheritanceFlags.None, PropagationFlags.None);
+            dacl.AddAccess(AccessControlType.Deny, sidNetwork, -1, InheritanceFlags.None, PropagationFlags.None);
             dacl.AddAccess(AccessControlType.Allow, sidCurrentUser, -1, InheritanceFlags.None, PropagationFlags.None);
             dacl.AddAccess(AccessControlType.Allow, sidAdministrators, -1, InheritanceFlags.None, PropagationFlags.None);
             dacl.AddAccess(AccessControlType.Allow, sidSystem, -1, InheritanceFlags.None, PropagationFlags.None);
