@@ -77,13 +77,13 @@ namespace pelretix.Apps.RemoveTimer
 
             // ","区切りで
             int spanDays, spanHour, spanMinute;
-            string[] retValue = Properties.Settings.Default.DefaultTimerSpan.Split(',');
+            string[] spanValues = Properties.Settings.Default.DefaultTimerSpan.Split(',');
 
-            if (retValue != null && retValue.Length == 3)
+            if (spanValues != null && spanValues.Length == 3)
             {
-                spanDays = Convert.ToInt32(retValue[0]);
-                spanHour = Convert.ToInt32(retValue[1]);
-                spanMinute = Convert.ToInt32(retValue[2]);
+                spanDays = Convert.ToInt32(spanValues[0]);
+                spanHour = Convert.ToInt32(spanValues[1]);
+                spanMinute = Convert.ToInt32(spanValues[2]);
             }
             else
             {

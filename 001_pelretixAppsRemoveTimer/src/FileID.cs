@@ -42,7 +42,7 @@ namespace pelretix.Apps.RemoveTimer
                 return false;
 
             FileID other = obj as FileID;
-            if (other == (FileID)null)
+            if (other == null)
                 return false;
 
             return (FileIndex == other.FileIndex)
@@ -131,7 +131,7 @@ namespace pelretix.Apps.RemoveTimer
                 Kernel32.FILE_ID_DESCRIPTOR fileID;
                 fileID = new Kernel32.FILE_ID_DESCRIPTOR();
                 fileID.dwSize = (uint)Marshal.SizeOf(fileID);
-                fileID.Type = 0x00;
+                fileID.Type = Kernel32.FILE_ID_TYPE.FileIdType;
                 fileID.FileId = fileIndex;
 
                 hFile = Kernel32.OpenFileById(hDevice, ref fileID, FileAccess.Read, FileShare.Read, IntPtr.Zero, (uint)Kernel32.EFileAttributes.Normal);

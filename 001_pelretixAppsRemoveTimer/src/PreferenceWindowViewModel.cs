@@ -21,7 +21,7 @@ namespace pelretix.Apps.RemoveTimer
         /// </summary>
         private TimerControlViewModel _timerControlViewModel = new TimerControlViewModel();
 
-		private bool _startTimerOnRegitration;
+		private bool _startTimerOnRegistration;
 		private bool _isCheckedStartupIcon;
 		private bool _isCheckedStartupAtLogin;
 		private int _localeNameIndex;
@@ -53,13 +53,13 @@ namespace pelretix.Apps.RemoveTimer
 		{
 			get
 			{
-				return _startTimerOnRegitration;
+				return _startTimerOnRegistration;
 			}
 			set
 			{
-				if (_startTimerOnRegitration != value)
+				if (_startTimerOnRegistration != value)
 				{
-					_startTimerOnRegitration = value;
+					_startTimerOnRegistration = value;
 					OnPropertyChanged("StartTimerOnRegistration");
 				}
 			}
